@@ -1,0 +1,10 @@
+namespace OSAL.Enums.Security
+{
+	public enum OSBuiltInRole
+	{
+		/// <summary>
+		/// Its only value, which ToWindowsBuiltInRole maps to WindowsBuiltInRole.Administrator.
+		/// </summary>
+		Administrator
+	}
+}
