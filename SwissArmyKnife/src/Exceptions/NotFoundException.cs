@@ -1,0 +1,12 @@
+using System;
+
+namespace SwissArmyKnife.Exceptions
+{
+    /// <summary>
+    /// Thrown when a requested item does not exist.
+    /// </summary>
+    public class NotFoundException : Exception
+    {
+        public NotFoundException(string message) : base(message) { }
+    }
+}
