@@ -356,7 +356,7 @@ namespace VeltaTro.ViewModel
             SelectedPage = _updateProgressPage;
             // ES_CONTINUOUS with ES_SYSTEM_REQUIRED keeps the system from sleeping until the state
             // is cleared. A sleep in the middle of the flash would interrupt it.
-            OS.SetThreadExecutionState(ExecutionState.ES_CONTINUOUS | ExecutionState.ES_SYSTEM_REQUIRED);
+            OS.SetThreadExecutionState(ExecutionState.Continuous | ExecutionState.SystemRequired);
             var updateResult = default(BiosUpdateResult);
             // The update runs asynchronously, and the rest of this method resumes on the UI thread
             // through the WPF synchronization context. Until then, interaction callbacks can still
@@ -367,7 +367,7 @@ namespace VeltaTro.ViewModel
 
             // Passing ES_CONTINUOUS alone drops the system-required flag set before the update, so
             // normal sleep rules apply again.
-            OS.SetThreadExecutionState(ExecutionState.ES_CONTINUOUS);
+            OS.SetThreadExecutionState(ExecutionState.Continuous);
 
             var closeWindow = false;
             if (success)
@@ -580,7 +580,7 @@ namespace VeltaTro.ViewModel
                             _app.NeedExitApp = true;
                             break;
                         case BiosUpdateError.SvpCheckFailSecurityLock:
-                            _app.SwitchIntoNewPage("STR_SVP_CHECK_FAILURE");
+                            _app.SwitchIntoNewPage("SupervisorPasswordCriticalErrorPage");
                             _app.NeedExitApp = true;
                             return;
                         case BiosUpdateError.SvpCheckFail:

@@ -1,5 +1,6 @@
 using BiosUpdateTool;
 using OSAL;
+using OSAL.Enums.Power;
 
 namespace VeltaTro.ViewModel.Pages
 {
@@ -23,9 +24,9 @@ namespace VeltaTro.ViewModel.Pages
                 {
                     // True means the power state blocks the update: the battery is none or
                     // unknown, or the charge is below the minimum or above 100.
-                    isPowerStatusEstablished = (powerStatus.BatteryStatus == (byte)BatteryStatus.None)
-                        || (powerStatus.BatteryStatus == (byte)BatteryStatus.Unknown)
-                        || (powerStatus.BatteryLifePercent < Bios.MinimumBatteryLifePercent)
+                    isPowerStatusEstablished = (powerStatus.BatteryStatus == BatteryStatus.NoSystemBattery)
+                        || (powerStatus.BatteryStatus == BatteryStatus.UnknownStatus)
+                        || (powerStatus.BatteryLifePercent < BiosUpdateTool.Bios.MinimumBatteryLifePercent)
                         || (powerStatus.BatteryLifePercent > 100)
                         ;
                 }

@@ -1,0 +1,23 @@
+// Part of the BiosUpdateTool stand-in (see Bios.cs).
+namespace BiosUpdateTool.Interfaces
+{
+    public interface IBiosUpdateOption
+    {
+        bool NeedReboot { get; set; }
+
+        bool IsSkipPowerCheck { get; set; }
+
+        bool IsUpdateMtm { get; }
+
+        /// <summary>
+        /// Null when the default machine type is written.
+        /// </summary>
+        string MtmToBeUpdated { get; }
+
+        void NeedUpdateMtmToDefault();
+
+        void NeedUpdateMtm(string mtm);
+
+        void DisableUpdatingMtm();
+    }
+}
