@@ -4,7 +4,7 @@ using System.IO;
 namespace SwissArmyKnife.Log
 {
     /// <summary>
-    /// Appends one timestamped line a message to a log file.
+    /// Appends one timestamped line for each message to a log file.
     /// </summary>
     public sealed class FileLog : ILog
     {
