@@ -56,6 +56,7 @@ namespace Tests
             Assert.Contains("\tVendor: LENOVO\r\n", v23);
             Assert.Contains("\tBIOS ROM Size: 1024K\r\n", v23);
             Assert.Contains("\t\tPCI\r\n", v23);
+            Assert.Contains("\t\tBIOS is upgradeable (flash)\r\n", v23);
             Assert.DoesNotContain("ACPI", v23);
             Assert.DoesNotContain("Embedded Controller", v23);
 
@@ -63,6 +64,15 @@ namespace Tests
             Assert.Contains("\t\tACPI\r\n", v24);
             Assert.Contains("\tEmbedded Controller Firmware Minor Release: 4\r\n", v24);
             Assert.Equal("BIOS Information (Type 0)\r\n", bios.ToString(1, 0));
+        }
+
+        [Fact]
+        public void DescribesABoardWithAnAbsentString()
+        {
+            var board = (SmbiosStructureType2)Parse(3, 0, StandIn.Type2(assetTag: 0)).GetStructures(2).Single();
+
+            string text = board.ToString(3, 0);
+            Assert.Contains("\tSerial Number: L1HF2AB\r\n\tAsset Tag: \r\n", text);
         }
 
         [Fact]

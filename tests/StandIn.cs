@@ -51,11 +51,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// BIOS record of version 2.4: vendor, version and date strings, a 1024K ROM, PCI (bit 7)
-        /// and, in the extension bytes, ACPI; EC firmware 3.4.
+        /// BIOS record of version 2.4: vendor, version and date strings, a 1024K ROM, PCI (bit 7),
+        /// upgradeable flash (bit 11) and, in the extension bytes, ACPI; EC firmware 3.4.
         /// </summary>
         public static byte[] Type0() => Record(0, 0,
-            new byte[] { 1, 2, 0x00, 0xE8, 3, 0x0F, 0, 0, 0, 0, 0, 0, 0, 0x80, 0x01, 0, 1, 2, 3, 4 },
+            new byte[] { 1, 2, 0x00, 0xE8, 3, 0x0F, 0x80, 0x08, 0, 0, 0, 0, 0, 0, 0x01, 0, 1, 2, 3, 4 },
             "LENOVO", "N2HET77W (1.60 )", "02/06/2024");
 
         /// <summary>
@@ -66,10 +66,10 @@ namespace Tests
             "LENOVO", "20XW", version, "PF2ABCDE", "LENOVO_MT_20XW", "ThinkPad X1");
 
         /// <summary>
-        /// Baseboard record with one contained handle.
+        /// Baseboard record with one contained handle and the given asset tag string number.
         /// </summary>
-        public static byte[] Type2() => Record(2, 2,
-            new byte[] { 1, 2, 3, 4, 5, 0x09, 6, 0x03, 0x00, 0x0A, 1, 0x34, 0x12 },
+        public static byte[] Type2(byte assetTag = 5) => Record(2, 2,
+            new byte[] { 1, 2, 3, 4, assetTag, 0x09, 6, 0x03, 0x00, 0x0A, 1, 0x34, 0x12 },
             "LENOVO", "20XWCTO1WW", "SDK0J40697", "L1HF2AB", "Not Available", "Top");
     }
 

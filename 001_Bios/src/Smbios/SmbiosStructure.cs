@@ -16,7 +16,7 @@ namespace Bios.Smbios
 
             if (index < 0)
             {
-                throw new ArgumentOutOfRangeException(nameof(number));
+                return string.Empty;
             }
 
             // A number past the end, or a null Strings, gives an empty string instead of an error.
@@ -24,12 +24,11 @@ namespace Bios.Smbios
         }
 
         /// <summary>
-        /// Bit ordinals count from the last byte of the array: with 8 bytes, ordinal 9 reads bit 1
-        /// of bitmap[6].
+        /// Bit ordinals count from the first byte of the array: ordinal 9 reads bit 1 of bitmap[1].
         /// </summary>
         internal bool GetBit(byte[] bitmap, int bitOrdinal)
         {
-            int index = bitmap.Length - bitOrdinal / 8 - 1;
+            int index = bitOrdinal / 8;
 
             return GetBit(bitmap[index], bitOrdinal & 0x7);
         }

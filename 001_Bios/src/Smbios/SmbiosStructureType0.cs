@@ -41,8 +41,7 @@ namespace Bios.Smbios
             BIOSStartingAddressSegment = smbiosTable.GetWord();
             BIOSReleaseDate = smbiosTable.GetByte();
             BIOSROMSize = smbiosTable.GetByte();
-            // Eight bytes of characteristics flags, read with the array GetBit, which counts from
-            // the last byte.
+            // Eight bytes of characteristics flags, a little-endian QWORD read in table order.
             BIOSCharacteristics = smbiosTable.GetBytes(8);
             // Two extension bytes, read one byte at a time, so index 0 is the first byte in the
             // table.
