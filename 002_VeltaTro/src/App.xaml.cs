@@ -28,9 +28,9 @@ namespace VeltaTro
             {
                 RT.Initialize(HasSwitch("/silent"), HasSwitch("/skippowercheck"));
             }
-            catch (NotSupportedException exception)
+            catch (NotSupportedException)
             {
-                MessageBox.Show(exception.Message, "VeltaTro", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(FindResource("STR_MACHINE_NOT_SUPPORTED").ToString(), FindResource("STR_MACHINE_NOT_SUPPORTED_TITLE").ToString(), MessageBoxButton.OK, MessageBoxImage.Error);
                 Shutdown();
                 return;
             }

@@ -1,7 +1,7 @@
 // Stand-in for the firmware flashing engine that VeltaTro drives. The real engine is a device-level
 // library that no package registry serves; this one runs the same dialogue with its caller on a
 // worker task and writes no firmware. The firmware's state (supervisor password, ROM and image
-// versions) comes from BiosUpdateTool.xml beside this assembly.
+// versions) comes from BiosUpdateTool.xml beside this assembly, the power status from OSAL.
 using System;
 using System.IO;
 using System.Threading;
@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 using Bios.Phoenix;
 using BiosUpdateTool.Enums;
 using BiosUpdateTool.Interfaces;
+using OSAL;
+using OSAL.Enums.Power;
 using SwissArmyKnife.Xml;
 
 namespace BiosUpdateTool
@@ -85,7 +87,14 @@ namespace BiosUpdateTool
                 return Fail(interaction, BiosUpdateError.BiosInfoReadFail);
             }
 
-            if (imageVersion <= romVersion)
+            if (imageVersion == romVersion)
+            {
+                interaction.MessageInformation(BiosUpdateInformation.FlashImageSameWithRom);
+                _answered.Wait();
+                return false;
+            }
+
+            if (imageVersion < romVersion)
             {
                 interaction.Confirm(BiosUpdateConfirmation.FlashImageVerNotNewer);
                 _answered.Wait();
@@ -120,6 +129,30 @@ namespace BiosUpdateTool
             }
 
             Stage(interaction, BiosUpdateProgress.PostPowerStatusChecking);
+            if (interaction.NeedCheckChargedBattery && !_option.IsSkipPowerCheck)
+            {
+                var powerStatus = new SystemPowerStatus();
+                if (!OS.GetSystemPowerStatus(ref powerStatus))
+                {
+                    return Fail(interaction, BiosUpdateError.PowerStatusReadFail);
+                }
+
+                if (powerStatus.ACLineStatus != ACLineStatus.Online)
+                {
+                    return Fail(interaction, BiosUpdateAlert.PowerSupplyConnected);
+                }
+
+                if (powerStatus.BatteryStatus == BatteryStatus.NoSystemBattery)
+                {
+                    return Fail(interaction, BiosUpdateAlert.NoBatteryDetected);
+                }
+
+                if (powerStatus.BatteryLifePercent < MinimumBatteryLifePercent)
+                {
+                    return Fail(interaction, BiosUpdateAlert.LowBatteryDetected);
+                }
+            }
+
             Stage(interaction, BiosUpdateProgress.BiosFlashing);
             Stage(interaction, BiosUpdateProgress.EcFlashing);
             if (_option.IsUpdateMtm)
@@ -143,6 +176,16 @@ namespace BiosUpdateTool
         private bool Fail(IBiosUpdateInteraction interaction, BiosUpdateError error)
         {
             interaction.MessageError(error);
+            _answered.Wait();
+            return false;
+        }
+
+        /// <summary>
+        /// Raises the alert, waits for it to be answered, and ends the update.
+        /// </summary>
+        private bool Fail(IBiosUpdateInteraction interaction, BiosUpdateAlert alert)
+        {
+            interaction.Alert(alert);
             _answered.Wait();
             return false;
         }
