@@ -39,9 +39,9 @@ namespace Tests
         public void ReadsBootOptionsOfAnySizeAndFailsForAMissingOne()
         {
             OS.AdjustPrivilegeAccessFirmwareEnvironmentVariable();
-            StandIn.Write("efivars/Boot000a" + Guid, BootOptionTests.LoadOption("Windows Boot Manager", "HD(1,GPT)", new byte[2]));
-            StandIn.Write("efivars/Boot000b" + Guid, BootOptionTests.LoadOption("Network", "MAC(0)", new byte[600]));
-            File.Delete(StandIn.PathOf("efivars/Boot000c" + Guid));
+            StandIn.Write("efivars/Boot000A" + Guid, BootOptionTests.LoadOption("Windows Boot Manager", "HD(1,GPT)", new byte[2]));
+            StandIn.Write("efivars/Boot000B" + Guid, BootOptionTests.LoadOption("Network", "MAC(0)", new byte[600]));
+            File.Delete(StandIn.PathOf("efivars/Boot000C" + Guid));
 
             Assert.True(OS.GetBootOption(10, out BootOption option));
             Assert.Equal(10, option.OptionNumber);

@@ -89,15 +89,15 @@ namespace OSAL
 		}
 
 		/// <summary>
-		/// Reads "Boot####" with the option number as four lowercase hex digits, e.g. 1 gives
-		/// "Boot0001".
+		/// Reads "Boot####" with the option number as four uppercase hex digits, as firmware names
+		/// them, e.g. 10 gives "Boot000A".
 		/// </summary>
 		public static bool GetBootOption(ushort optionNumber, out BootOption bootOption)
 		{
 			// The starting size of 512 doubles to 1024, then 2048, until the read fits.
 			var buffer = new byte[512];
 			bootOption = null;
-			string name = "Boot" + optionNumber.ToString("x4");
+			string name = "Boot" + optionNumber.ToString("X4");
 
 			uint bytesReturned;
 			for (;;)

@@ -44,7 +44,7 @@ namespace SystemReport
             {
                 Console.WriteLine(OS.GetBootOption(optionNumber, out BootOption bootOption)
                     ? bootOption.ToString()
-                    : "Boot" + optionNumber.ToString("x4") + ": not readable.");
+                    : "Boot" + optionNumber.ToString("X4") + ": not readable.");
             }
 
             return 0;
