@@ -36,6 +36,9 @@ namespace VeltaTro
         public bool IsUpdateModelNumberSupported { get; set; }
 
         [XmlAttribute]
+        public byte SerialNumberLength { get; set; }
+
+        [XmlAttribute]
         public byte MachineTypeLength { get; set; }
 
         [XmlAttribute]

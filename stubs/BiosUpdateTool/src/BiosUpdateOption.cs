@@ -30,5 +30,21 @@ namespace BiosUpdateTool
             IsUpdateMtm = false;
             MtmToBeUpdated = null;
         }
+
+        public bool IsUpdateSerialNumber { get; private set; }
+
+        public string SerialNumberToBeUpdated { get; private set; }
+
+        public void NeedUpdateSerialNumber(string serialNumber)
+        {
+            IsUpdateSerialNumber = true;
+            SerialNumberToBeUpdated = serialNumber;
+        }
+
+        public void DisableUpdatingSerialNumber()
+        {
+            IsUpdateSerialNumber = false;
+            SerialNumberToBeUpdated = null;
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace VeltaTro.ViewModel.Pages
         /// <summary>
         /// The lengths come from the tool profile and are fixed for the life of the page.
         /// </summary>
+        public byte SerialNumberLength { get; }
         public byte MachineTypeLength { get; }
         public byte ModelNumberLength { get; }
 
@@ -91,6 +92,7 @@ namespace VeltaTro.ViewModel.Pages
             IsUpdateSerialNumberSupported = tp.IsUpdateSerialNumberSupported;
             IsUpdateMachineTypeSupported = tp.IsUpdateMachineTypeSupported;
             IsUpdateModelNumberSupported = tp.IsUpdateModelNumberSupported;
+            SerialNumberLength = tp.SerialNumberLength;
             MachineTypeLength = tp.MachineTypeLength;
             ModelNumberLength = tp.ModelNumberLength;
         }
@@ -117,7 +119,7 @@ namespace VeltaTro.ViewModel.Pages
         /// </summary>
         private bool CheckIfCanGoNextStep()
         {
-            bool f1 = (!_needUpdateSerialNumber) || String.IsNullOrEmpty(_serialNumber) || (_serialNumber.Length == MachineTypeLength);
+            bool f1 = (!_needUpdateSerialNumber) || String.IsNullOrEmpty(_serialNumber) || (_serialNumber.Length == SerialNumberLength);
             bool f2 = (!_needUpdateMtm) || String.IsNullOrEmpty(_mtm) || (_mtm.Length == ModelNumberLength);
             return f1 && f2;
         }
@@ -125,6 +127,16 @@ namespace VeltaTro.ViewModel.Pages
         protected override void OnNextButtonClick()
         {
             var buo = RT.UnityContainer.Resolve<IBiosUpdateOption>();
+            // An empty serial number leaves it as it is.
+            if (_needUpdateSerialNumber && !String.IsNullOrEmpty(_serialNumber))
+            {
+                buo.NeedUpdateSerialNumber(_serialNumber);
+            }
+            else
+            {
+                buo.DisableUpdatingSerialNumber();
+            }
+
             // An empty value with the update turned on means the default machine type is used. A
             // filled value is passed through as given.
             if (_needUpdateMtm)

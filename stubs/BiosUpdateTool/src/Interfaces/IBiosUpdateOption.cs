@@ -19,5 +19,13 @@ namespace BiosUpdateTool.Interfaces
         void NeedUpdateMtm(string mtm);
 
         void DisableUpdatingMtm();
+
+        bool IsUpdateSerialNumber { get; }
+
+        string SerialNumberToBeUpdated { get; }
+
+        void NeedUpdateSerialNumber(string serialNumber);
+
+        void DisableUpdatingSerialNumber();
     }
 }
