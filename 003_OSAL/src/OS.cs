@@ -102,7 +102,7 @@ namespace OSAL
 			uint bytesReturned;
 			for (;;)
 			{
-				bytesReturned = Win32.GetFirmwareEnvironmentVariable(name, EfiGlobalVariableGuid, buffer, unchecked((uint)buffer.Length));
+				bytesReturned = Win32.GetFirmwareEnvironmentVariable(name, EfiGlobalVariableGuid, buffer, (uint)buffer.Length);
 				if (bytesReturned != 0)
 				{
 					// Successful.
@@ -111,7 +111,7 @@ namespace OSAL
 
 				int lastError = Marshal.GetLastWin32Error();
 				// The error is put back so callers still see it after false is returned.
-				Win32.SetLastError(unchecked((uint)lastError));
+				Win32.SetLastError((uint)lastError);
 				// Only a too-small buffer retries; any other error, such as a missing variable or
 				// missing privilege, returns false.
 				if (lastError != 122) // ERROR_INSUFFICIENT_BUFFER
@@ -145,8 +145,7 @@ namespace OSAL
 			for (;;)
 			{
 				// The size is in bytes, two per entry: 32 entries give 64 bytes.
-				bytesReturned = unchecked((uint)(buffer.Length << 1));
-				bytesReturned = Win32.GetFirmwareEnvironmentVariable(EfiBootOrderVariableName, EfiGlobalVariableGuid, buffer, bytesReturned);
+				bytesReturned = Win32.GetFirmwareEnvironmentVariable(EfiBootOrderVariableName, EfiGlobalVariableGuid, buffer, (uint)(buffer.Length << 1));
 				if (bytesReturned != 0)
 				{
 					// Successful.
@@ -154,7 +153,7 @@ namespace OSAL
 				}
 
 				int lastError = Marshal.GetLastWin32Error();
-				Win32.SetLastError(unchecked((uint)lastError));
+				Win32.SetLastError((uint)lastError);
 				if (lastError != 122) // ERROR_INSUFFICIENT_BUFFER
 				{
 					// Failed.
@@ -190,7 +189,7 @@ namespace OSAL
 			}
 
 			// The byte length is twice the entry count.
-			return Win32.SetFirmwareEnvironmentVariable(EfiBootOrderVariableName, EfiGlobalVariableGuid, bootOrder, unchecked((uint)(bootOrder.Length << 1)));
+			return Win32.SetFirmwareEnvironmentVariable(EfiBootOrderVariableName, EfiGlobalVariableGuid, bootOrder, (uint)(bootOrder.Length << 1));
 		}
 
 		/// <summary>
@@ -200,17 +199,17 @@ namespace OSAL
 		{
 			EXECUTION_STATE result = Win32.SetThreadExecutionState(executionState.ToWindowsExecutionState());
 			// The parameter is reused to hold the previous state being built up.
-			executionState = unchecked((ExecutionState)0);
+			executionState = 0;
 
-			if (((uint)result & 0x40) != 0)
+			if ((result & EXECUTION_STATE.AwayModeRequired) != 0)
 				executionState |= ExecutionState.AwayModeRequired;
-			if (((uint)result & 0x80000000) != 0)
+			if ((result & EXECUTION_STATE.Continuous) != 0)
 				executionState |= ExecutionState.Continuous;
-			if (((uint)result & 0x00000002) != 0)
+			if ((result & EXECUTION_STATE.DisplayRequired) != 0)
 				executionState |= ExecutionState.DisplayRequired;
-			if (((uint)result & 0x00000001) != 0)
+			if ((result & EXECUTION_STATE.SystemRequired) != 0)
 				executionState |= ExecutionState.SystemRequired;
-			if (((uint)result & 0x00000004) != 0)
+			if ((result & EXECUTION_STATE.UserPresent) != 0)
 				executionState |= ExecutionState.UserPresent;
 
 			return executionState;
@@ -275,7 +274,7 @@ namespace OSAL
 				return windowsPrincipal.IsInRole(role);
 			}
 		}
-		public static System.Runtime.InteropServices.Architecture GetProcessorArchitecture()
+		public static Architecture GetProcessorArchitecture()
 		{
 			// The first processor with a non-null Architecture value decides the result.
 			using (var searcher = new ManagementObjectSearcher("select * from Win32_Processor"))
@@ -296,16 +295,16 @@ namespace OSAL
 							switch ((ushort)obj)
 							{
                                 case 0:
-									return System.Runtime.InteropServices.Architecture.X86;
+									return Architecture.X86;
 
 								case 0x05:
-									return System.Runtime.InteropServices.Architecture.Arm;
+									return Architecture.Arm;
 
 								case 0x09:
-									return System.Runtime.InteropServices.Architecture.X64;
+									return Architecture.X64;
 
 								case 0x0C:
-									return System.Runtime.InteropServices.Architecture.Arm64;
+									return Architecture.Arm64;
 
 								default:
 									// An unmapped code falls back to the OS architecture.
