@@ -59,7 +59,7 @@ namespace VeltaTro.ViewModel
         public ICommand CloseShellWindowCommand { get; }
         #endregion
 
-        #region Construtkor
+        #region Constructor
         public ShellViewModel()
         {
             // The application view model gets this shell so it can set shell properties such as

@@ -17,20 +17,20 @@ namespace VeltaTro.ViewModel.Pages
             if (RT.BiosRuntimeInformation.HasBuiltInBattery && (!App.IsSkipPowerCheck))
             {
                 var powerStatus = new SystemPowerStatus();
-                bool isPowerStatusEstablished = true;
+                bool isLowBattery = true;
                 // If the status query fails, the flag stays true and the low-battery path is
                 // taken.
                 if (OS.GetSystemPowerStatus(ref powerStatus))
                 {
                     // True means the power state blocks the update: the battery is none or
                     // unknown, or the charge is below the minimum or above 100.
-                    isPowerStatusEstablished = (powerStatus.BatteryStatus == BatteryStatus.NoSystemBattery)
+                    isLowBattery = (powerStatus.BatteryStatus == BatteryStatus.NoSystemBattery)
                         || (powerStatus.BatteryStatus == BatteryStatus.UnknownStatus)
                         || (powerStatus.BatteryLifePercent < BiosUpdateTool.Bios.MinimumBatteryLifePercent)
                         || (powerStatus.BatteryLifePercent > 100)
                         ;
                 }
-                if (isPowerStatusEstablished)
+                if (isLowBattery)
                 {
                     App.OnLowBatteryDetected();
                     return;

@@ -131,13 +131,12 @@ namespace VeltaTro.ViewModel.Pages
                         // delay.
                         if (IsActive)
                         {
-                            var w = Application.Current.MainWindow;
-                            w.WindowState = WindowState.Normal;
-                            w.Opacity = 1.0;
+                            var window = Application.Current.MainWindow;
+                            window.WindowState = WindowState.Normal;
+                            window.Opacity = 1.0;
                         }
                     };
-                    _timer.Interval = TimeSpan.FromMilliseconds(1000.0)
-                        ;
+                    _timer.Interval = TimeSpan.FromMilliseconds(1000.0);
                 }
 
                 _timer.Start();
@@ -155,9 +154,9 @@ namespace VeltaTro.ViewModel.Pages
             {
                 // Stops a pending restore so it cannot undo this hide.
                 _timer?.Stop();
-                var w = Application.Current.MainWindow;
-                w.Opacity = 0.0;
-                w.WindowState = WindowState.Minimized;
+                var window = Application.Current.MainWindow;
+                window.Opacity = 0.0;
+                window.WindowState = WindowState.Minimized;
             }
         }
     }

@@ -119,9 +119,9 @@ namespace VeltaTro.ViewModel.Pages
         /// </summary>
         private bool CheckIfCanGoNextStep()
         {
-            bool f1 = (!_needUpdateSerialNumber) || String.IsNullOrEmpty(_serialNumber) || (_serialNumber.Length == SerialNumberLength);
-            bool f2 = (!_needUpdateMtm) || String.IsNullOrEmpty(_mtm) || (_mtm.Length == ModelNumberLength);
-            return f1 && f2;
+            bool isSerialNumberValid = (!_needUpdateSerialNumber) || String.IsNullOrEmpty(_serialNumber) || (_serialNumber.Length == SerialNumberLength);
+            bool isMtmValid = (!_needUpdateMtm) || String.IsNullOrEmpty(_mtm) || (_mtm.Length == ModelNumberLength);
+            return isSerialNumberValid && isMtmValid;
         }
 
         protected override void OnNextButtonClick()
